@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using UnityWeld.Binding;
 using Core;
 using Core.Character;
-using Core.Quests;
 using UnityEngine.Events;
 using System.ComponentModel;
 using System.Linq;

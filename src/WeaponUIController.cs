@@ -102,9 +102,11 @@ public class WeaponUIController : MonoBehaviour
         var currentLevelData = weapon.ActiveProperties;
         // Requires an upgrade entry at CurrentLevel + 1, so reading this at the last level throws.
         var upgradeInfo = weapon.Data.Upgrades.ElementAt(weapon.CurrentLevel + 1);
+        // The next level's gain in average damage, shown as the forge shows it.
+        var damageGain = 0.5f * (upgradeInfo.MinDamage + upgradeInfo.MaxDamage - currentLevelData.MinDamage - currentLevelData.MaxDamage);
 
         return new StringBuilder().
-            AppendFormat("<sprite=2> {0} - {1} <color=#105815>{2}</color> \n\n", currentLevelData.MinDamage, currentLevelData.MaxDamage).
+            AppendFormat("<sprite=2> {0} - {1} <color=#105815>(+{2})</color> \n\n", currentLevelData.MinDamage, currentLevelData.MaxDamage, damageGain).
             AppendFormat("<sprite=3> {0} <color=#105815>(+32)</color> \n\n", currentLevelData.AnimationMod).
             AppendFormat("<sprite=4> {0}", weapon.Data.Style)
                 .ToString();
@@ -144,9 +146,13 @@ public class WeaponUIController : MonoBehaviour
         this.Draw();
     }
 
+    /// <summary>
+    /// Starts the upgrade of the current weapon and redraws once the server answers.
+    /// </summary>
     public void Upgrade()
     {
         var weapon = GameController.Instance.CurrentWeapon;
+        GameController.Instance.UpgradeController.Upgrade(weapon, result => this.Draw());
     }
 
     public void Degrade()

@@ -117,7 +117,7 @@ namespace Core.Commands {
         /// Creates a new GameObject for each command. With keepAlive it survives scene loads.
         /// </summary>
         public static CmdWait Get(float executionTime, Action onComplete,
-                Action onExecute, Action onFail, Func<bool> failCondition, bool keepAlive = false) {
+                Action onExecute = null, Action onFail = null, Func<bool> failCondition = null, bool keepAlive = false) {
 
             var go = new GameObject("cmdWait_exectionTime:" + executionTime);
             var cmd = go.AddComponent<CmdWait>();

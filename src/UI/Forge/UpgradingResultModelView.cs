@@ -4,10 +4,9 @@ using System.Linq;
 using System.Text;
 using Core.Commands.Social.Playfab;
 using Core.Items.Types;
-using Scripting.Extentions;
 using UnityEngine;
 using UnityWeld.Binding;
-using Wallet;
+using static Wallet;
 
 namespace UI.Forge
 {

@@ -8,16 +8,11 @@ using Core.Commands.Social.Playfab;
 using Core.Items;
 using Core.Items.Types;
 using Localization;
-using UI.Navigation;
-using Main;
-using Scripting.Extentions;
 using UnityEngine;
 using UnityEngine.UI;
-using Utilities;
 using UnityWeld.Binding;
-using Wallet;
+using static Wallet;
 using Weapons;
-using GameData = Core.GameData;
     
 namespace UI.Forge
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using Core;
 using Core.Items.Types;
-using DataControl;
 using Localization;
 using UI;
 using UnityEngine;

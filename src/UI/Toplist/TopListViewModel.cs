@@ -1,15 +1,11 @@
 using System.ComponentModel;
 using System.Linq;
 using Core.Commands.Social.Playfab;
-using Core.Interfaces.Social;
 using Leaderboards;
-using Player;
-using Scripting.Extentions;
 using UI.Forge;
 using UnityEngine;
 using UnityWeld.Binding;
-using Utilities;
-using Wallet;
+using static Wallet;
 
 namespace UI.Toplist
 {

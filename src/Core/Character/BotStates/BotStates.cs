@@ -54,6 +54,50 @@ namespace Core.Character.BotStates
         #endregion
     }
 
+    public class LowDistanceState : FSMState<BotController, BotController.States>
+    {
+        #region constants
+
+        private const float STAMINA_FOR_RETREAT = 0.25f;
+
+        #endregion
+
+        private float _attackRange;
+
+        #region states methods
+
+        public override BotController.States StateID => BotController.States.LowDistance;
+
+        public override void Enter()
+        {
+            _attackRange = entity.GetComponent<PlayerStats>().GetRange();
+        }
+
+        public override void Execute()
+        {
+            // Low stamina sends the bot back to MiddleDistance to restore it.
+            if (!entity.IsStaminaEnought(STAMINA_FOR_RETREAT))
+            {
+                entity.ChangeState(BotController.States.MiddleDistance);
+            }
+
+            // Closes in to the weapon's range and attacks once the target is within it.
+            var vertSpeed = entity.GetVertSpeed(_attackRange);
+            var actionInput = new Vector3(0f, 1f, vertSpeed);
+
+            var isAttacking = vertSpeed <= 0f;
+
+            entity.SetInputs(isAttacking, false, false, actionInput, entity.GetSelfPos(), entity.GetSelfRot());
+        }
+
+        public override void Exit()
+        {
+
+        }
+
+        #endregion
+    }
+
     public class WaitState : FSMState<BotController, BotController.States>
     {
         public override BotController.States StateID => BotController.States.Wait;

@@ -1,4 +1,3 @@
-using Items.Types;
 
 namespace Core.Items.Types
 {

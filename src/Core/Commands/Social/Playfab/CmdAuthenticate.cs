@@ -8,7 +8,6 @@ using Core.Commands.Net;
 using Sample.COMMAND.UI;
 using Localization;
 using System;
-using PlayFab.Internal;
 using UnityEngine.SocialPlatforms;
 
 namespace Core.Commands.Social.Playfab

@@ -92,9 +92,8 @@ namespace Core.Commands.Social.Playfab
                 }
                 else
                 {
-                    // The new item gets empty custom data and the instance ID as its third
-                    // argument, with an empty array as its fourth.
-                    var invItem = new InventoryItem(item.ItemId, new Dictionary<string, string>(), item.ItemInstanceId, new string[]{});
+                    // The new item gets empty custom data, no item class and the granted instance.
+                    var invItem = new InventoryItem(item.ItemId, new Dictionary<string, string>(), null, new[]{item.ItemInstanceId});
                 
                     var newinventory = new Inventory(new List<InventoryItem>(GameController.Instance.PlayerInventory.GetItems()){invItem});
                     GameController.Instance.SetInventory(newinventory);

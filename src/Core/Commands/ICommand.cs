@@ -1,0 +1,9 @@
+namespace Core.Commands {
+
+    public interface ICommand {
+
+        void Execute();
+
+        void Undo();
+    }
+}

@@ -1,0 +1,9 @@
+namespace Core
+{
+    public interface IPurchaseResult
+    {
+        IProductModel model { get; }
+
+        ResultType Result { get; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Core.Items.Types
+{
+    public interface ICharacter
+    {
+        int CurrentLevel { get; }
+
+        int CurrentExp { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Core.Items.Types
+{
+    public interface IConvertable
+    {
+        bool IsValid();
+    }
+}

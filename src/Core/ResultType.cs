@@ -1,0 +1,10 @@
+namespace Core
+{
+    public enum ResultType
+    {
+        Success,
+        Error,
+        NotEnoughMoney,
+        NotEnoughRewardedVideo
+    }
+}
