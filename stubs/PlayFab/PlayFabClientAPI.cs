@@ -48,7 +48,7 @@ namespace PlayFab
     {
         public string PlayFabId { get; internal set; }
         public string CustomId { get; internal set; }
-        public string GoogleId { get; internal set; }
+        public string GoogleId { get; set; }
         public List<ItemInstance> Inventory { get; } = new List<ItemInstance>();
         public Dictionary<string, int> VirtualCurrency { get; } = new Dictionary<string, int>();
         public List<CharacterResult> Characters { get; } = new List<CharacterResult>();
