@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Core;
+using Core.Character;
 using Core.Network.Social;
 using Newtonsoft.Json.Linq;
 using PlayFab;
@@ -93,5 +94,40 @@ public abstract class GameTest
     protected static void Call(object target, string method, params object[] args)
     {
         target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(target, args);
+    }
+
+    /// <summary>
+    /// A fighter as the battle scene holds one, with its body parts, effects and foot-step audio;
+    /// inactive until the scene wakes it. Its controller starts off, as PhotonPlayerMain turns it on.
+    /// </summary>
+    protected static PhotonPlayerMain Fighter(string name, Vector3 position, bool bot)
+    {
+        var go = Named(name);
+        go.transform.position = position;
+        go.transform.LookAt(new Vector3(0f, 0f, 0.5f));
+        var animator = go.AddComponent<Animator>();
+        go.AddComponent<CharacterController>();
+        var audio = go.AddComponent<AudioSource>();
+        new GameObject("Character_Knight_01", typeof(SkinnedMeshRenderer)).transform.parent = go.transform;
+        new GameObject("Hips", typeof(Rigidbody)).transform.parent = go.transform;
+        go.AddComponent<PlayerStats>();
+        go.AddComponent<TargetFinder>();
+        var main = go.AddComponent<PhotonPlayerMain>();
+        Set(main, "_bloodPref", new GameObject("Blood"), "_dustPref", new GameObject("Dust"));
+        Set(Get<FootSteps>(main, "_footSteps"), "_audioSource", audio, "_anim", animator, "_footStepSound", new AudioClip { name = "step" });
+        var controller = bot ? (Behaviour)go.AddComponent<BotController>() : go.AddComponent<PlayerController>();
+        controller.enabled = false;
+        return main;
+    }
+
+    /// <summary>The offline battle scene: a player at the origin and a bot facing it.</summary>
+    protected static BattleManager Battle(out PhotonPlayerMain player, out PhotonPlayerMain bot)
+    {
+        player = Fighter("Player", Vector3.zero, false);
+        bot = Fighter("Bot", new Vector3(0f, 0f, 1f), true);
+        var battle = Make<BattleManager>("_player", player, "_opponent", bot);
+        player.gameObject.SetActive(true);
+        bot.gameObject.SetActive(true);
+        return battle;
     }
 }
