@@ -239,4 +239,33 @@ public class ForgeTests : GameTest
         Assert.Equal(0, Me.VirtualCurrency["SR"]);
         Assert.Equal("Axe", name.text);
     }
+
+    [Fact]
+    public void RepeatedRequestsAreDroppedAndFailedCompletionsRetried()
+    {
+        ForgeServer();
+        var failures = 1;
+        PlayFabHost.Register("OnCompleteUpgrade", (player, args) =>
+        {
+            if (failures-- > 0) throw new InvalidOperationException("busy");
+            var item = player.Inventory.Single(i => i.ItemInstanceId == (string)args["ItemInstanceId"]);
+            Data(item)["Level"] = "1";
+            return new { item.ItemInstanceId, CurrentLevel = 1 };
+        });
+        StartGame();
+        var results = new List<UpgradeResultType>();
+        var upgrades = GameController.Instance.UpgradeController;
+
+        upgrades.Upgrade(Weapon("Sword"), r => results.Add(r.Reason));
+        upgrades.Upgrade(Weapon("Sword"), r => results.Add(r.Reason));
+        EngineHost.Frames(1);
+        Assert.Equal(new[] { UpgradeResultType.UpgradeStarted }, results);
+        Assert.Equal(10, Me.VirtualCurrency["SR"]);
+
+        upgrades.SpeedUpByAd(Weapon("Sword"));
+        EngineHost.Frames(2);
+        Assert.Equal(0, Weapon("Sword").CurrentLevel);
+        EngineHost.Seconds(3.1f);
+        Assert.Equal(1, Weapon("Sword").CurrentLevel);
+    }
 }

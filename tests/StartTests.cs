@@ -34,4 +34,22 @@ public class StartTests : GameTest
         Assert.Contains("Error: character with id:Ghost not exists", EngineHost.Errors);
         Assert.Single(EngineHost.Errors);
     }
+
+    [Fact]
+    public void GoogleSignInLinksTheNewAccountAndSignsInByGoogleAfterARestart()
+    {
+        GooglePlayGames.GoogleHost.SignIn("google-7", "code-7");
+
+        StartGame();
+        var player = Me;
+        Assert.Equal("google-7", player.GoogleId);
+        Assert.Equal("google-7", GPGSPlayfabSocial.Instance.SocialId);
+
+        player.CustomId = null;
+        EngineHost.Restart();
+        StartGame();
+
+        Assert.Same(player, Me);
+        Assert.Equal(2, GameController.Instance.Characters.Count);
+    }
 }

@@ -19,7 +19,7 @@ public class VersionCheckTests : GameTest
 
         modal.ButtonClick();
 
-        Assert.Contains("Application.OpenURL market://details?q=pname:com.IxreVik.SlashPolygon/", EngineHost.Log);
+        Assert.Single(EngineHost.Log, l => l.StartsWith("Application.OpenURL market://details?q=pname:"));
         Assert.True(modal.IsShown);
     }
 

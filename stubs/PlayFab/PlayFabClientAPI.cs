@@ -47,7 +47,7 @@ namespace PlayFab
     public class PlayFabPlayer
     {
         public string PlayFabId { get; internal set; }
-        public string CustomId { get; internal set; }
+        public string CustomId { get; set; }
         public string GoogleId { get; set; }
         public List<ItemInstance> Inventory { get; } = new List<ItemInstance>();
         public Dictionary<string, int> VirtualCurrency { get; } = new Dictionary<string, int>();
