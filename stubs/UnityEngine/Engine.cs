@@ -40,14 +40,14 @@ namespace UnityEngine
             Frames(Mathf.CeilToInt(seconds / FrameTime - 0.001f));
         }
 
-        public static void SetAxis(string name, float value) { Input.Axes[name] = value; }
+        public static void SetAxis(string name, float value) { Input.State.SetAxis(name, value); }
 
         /// <summary>A button or key (by its KeyCode name) held down or let go.</summary>
-        public static void SetButton(string name, bool down) { Press(Input.Buttons, name, down); }
+        public static void SetButton(string name, bool down) { Input.State.SetButton(name, down); }
 
-        public static void SetOnScreenAxis(string name, float value) { CrossPlatformInputManager.Axes[name] = value; }
+        public static void SetOnScreenAxis(string name, float value) { CrossPlatformInputManager.State.SetAxis(name, value); }
 
-        public static void SetOnScreenButton(string name, bool down) { Press(CrossPlatformInputManager.Buttons, name, down); }
+        public static void SetOnScreenButton(string name, bool down) { CrossPlatformInputManager.State.SetButton(name, down); }
 
         /// <summary>The state the animator plays on a layer, as its state machine would reach it.</summary>
         public static void SetAnimatorState(Animator animator, int layer, string state) { animator.States[layer] = state; }
@@ -74,10 +74,8 @@ namespace UnityEngine
                 foreach (var component in go.Components) component.Destroyed = true;
             }
             Engine.Clear();
-            Input.Axes.Clear();
-            Input.Buttons.Clear();
-            CrossPlatformInputManager.Axes.Clear();
-            CrossPlatformInputManager.Buttons.Clear();
+            Input.State.Clear();
+            CrossPlatformInputManager.State.Clear();
             DOTween.Clear();
             PlayFabHost.Restart();
             Log.Clear();
@@ -93,12 +91,6 @@ namespace UnityEngine
             GoogleHost.Reset();
             StoreHost.Reset();
             AdHost.Reset();
-        }
-
-        private static void Press(HashSet<string> buttons, string name, bool down)
-        {
-            if (down) buttons.Add(name);
-            else buttons.Remove(name);
         }
     }
 

@@ -71,21 +71,45 @@ namespace UnityEngine
         Mouse2
     }
 
+    /// <summary>Axes and buttons as the host set them.</summary>
+    internal sealed class InputState
+    {
+        private readonly Dictionary<string, float> _axes = new Dictionary<string, float>();
+        private readonly HashSet<string> _buttons = new HashSet<string>();
+
+        internal float Axis(string name)
+        {
+            float value;
+            return _axes.TryGetValue(name, out value) ? value : 0f;
+        }
+
+        internal bool Button(string name) { return _buttons.Contains(name); }
+
+        internal void SetAxis(string name, float value) { _axes[name] = value; }
+
+        internal void SetButton(string name, bool down)
+        {
+            if (down) _buttons.Add(name);
+            else _buttons.Remove(name);
+        }
+
+        internal void Clear()
+        {
+            _axes.Clear();
+            _buttons.Clear();
+        }
+    }
+
     /// <summary>Device input: the axes and buttons the host holds.</summary>
     public static class Input
     {
-        internal static readonly Dictionary<string, float> Axes = new Dictionary<string, float>();
-        internal static readonly HashSet<string> Buttons = new HashSet<string>();
+        internal static readonly InputState State = new InputState();
 
-        public static float GetAxis(string axisName)
-        {
-            float value;
-            return Axes.TryGetValue(axisName, out value) ? value : 0f;
-        }
+        public static float GetAxis(string axisName) { return State.Axis(axisName); }
 
-        public static bool GetButton(string buttonName) { return Buttons.Contains(buttonName); }
+        public static bool GetButton(string buttonName) { return State.Button(buttonName); }
 
-        public static bool GetKey(KeyCode key) { return Buttons.Contains(key.ToString()); }
+        public static bool GetKey(KeyCode key) { return State.Button(key.ToString()); }
     }
 }
 
