@@ -252,6 +252,7 @@ namespace UnityEngine
         {
             foreach (var b in go.GetComponents<MonoBehaviour>())
             {
+                if (b.Destroyed) continue;
                 if (active && !b.IsAwake) Awaken(b);
                 else if (b.enabled) Send(b, active ? "OnEnable" : "OnDisable");
                 if (!active) Stop(c => c.Owner == b);
@@ -293,7 +294,7 @@ namespace UnityEngine
         {
             if (!owner.gameObject.activeInHierarchy)
             {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
+                Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
                 return null;
             }
             var coroutine = new Coroutine { Routine = routine, Owner = owner };
