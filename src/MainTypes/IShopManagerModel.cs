@@ -5,18 +5,16 @@ using Core;
 namespace MainTypes
 {
     /// <summary>
-    /// The shop as its views see it: the products by category, buying, and the results.
+    /// The shop as its views use it: the products, buying, and updates of a product.
     /// </summary>
     public interface IShopManagerModel
     {
-        event Action<IPurchaseResult> OnPurchase;
         event Action<IProductModel> OnUpdate;
-        event Action<IProductModel> OnRemove;
 
-        List<string> Categories { get; }
         List<IProductModel> Products { get; }
 
         void Buy(IProductModel model, Action<IPurchaseResult> callback);
+
         bool IsWaitCallback();
     }
 }
