@@ -120,6 +120,12 @@ namespace PlayFab
 
         internal static string NewId() { return (++_ids).ToString("X16"); }
 
+        /// <summary>The keys asked for that are held; all held keys when none are asked for.</summary>
+        internal static List<string> Pick(Dictionary<string, string> held, List<string> asked)
+        {
+            return asked == null || asked.Count == 0 ? held.Keys.ToList() : asked.Where(held.ContainsKey).ToList();
+        }
+
         internal static Exception Fail(PlayFabErrorCode code, string message)
         {
             return new PlayFabException(new PlayFabError { Error = code, ErrorMessage = message });
@@ -307,8 +313,7 @@ namespace PlayFab
             {
                 PlayFabHost.Me();
                 var data = PlayFabHost.Title.Data;
-                var keys = request.Keys == null || request.Keys.Count == 0 ? data.Keys.ToList() : request.Keys.Where(data.ContainsKey).ToList();
-                return new GetTitleDataResult { Data = keys.ToDictionary(k => k, k => data[k]) };
+                return new GetTitleDataResult { Data = PlayFabHost.Pick(data, request.Keys).ToDictionary(k => k, k => data[k]) };
             });
         }
 
@@ -320,8 +325,7 @@ namespace PlayFab
                 var me = PlayFabHost.Me();
                 var player = string.IsNullOrEmpty(request.PlayFabId) ? me : PlayFabHost.Players.Find(p => p.PlayFabId == request.PlayFabId);
                 if (player == null) throw PlayFabHost.Fail(PlayFabErrorCode.AccountNotFound, "User not found");
-                var keys = request.Keys == null || request.Keys.Count == 0 ? player.Data.Keys.ToList() : request.Keys.Where(player.Data.ContainsKey).ToList();
-                return new GetUserDataResult { Data = keys.ToDictionary(k => k, k => new UserDataRecord { Value = player.Data[k] }) };
+                return new GetUserDataResult { Data = PlayFabHost.Pick(player.Data, request.Keys).ToDictionary(k => k, k => new UserDataRecord { Value = player.Data[k] }) };
             });
         }
 
@@ -384,10 +388,10 @@ namespace PlayFab
         {
             PlayFabHost.Answer(resultCallback, errorCallback, () =>
             {
-                PlayFabHost.Me();
+                var me = PlayFabHost.Me();
                 if (!PlayFabHost.AcceptGooglePurchases) throw PlayFabHost.Fail(PlayFabErrorCode.ReceiptNotValid, "Receipt is not valid");
                 // A valid receipt gives the player the catalog item of the product bought.
-                PlayFabHost.Me().Grant((string)JObject.Parse(request.ReceiptJson)["productId"]);
+                me.Grant((string)JObject.Parse(request.ReceiptJson)["productId"]);
                 return new ValidateGooglePlayPurchaseResult();
             });
         }
