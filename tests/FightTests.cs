@@ -100,6 +100,32 @@ public class FightTests : GameTest
     }
 
     [Fact]
+    public void OnlineBattleKeepsOwnershipTypesAndScoresAsPlayer()
+    {
+        FightServer();
+        StartGame();
+        var player = Fighter("Player", Vector3.zero, false);
+        var opponent = Fighter("Opponent", new Vector3(0f, 0f, 1f), false);
+        EngineHost.SetRemote(opponent.photonView);
+        var battle = Make<BattleManager>("_player", player, "_opponent", opponent);
+        player.gameObject.SetActive(true);
+        opponent.gameObject.SetActive(true);
+        EngineHost.SetOnScreenAxis("Vertical", 1f);
+        EngineHost.Frames(3);
+
+        Assert.Equal(CharacterType.PlayerOnline, player.GetCharacterType());
+        Assert.Equal(CharacterType.OpponentOnline, opponent.GetCharacterType());
+        Assert.True(player.GetAnim().GetFloat("Vert") > 0.5f);
+
+        player.GetStats().Damage(1000f, opponent);
+        EngineHost.Frames(3);
+        Assert.False((bool)_scores["isWin"]);
+        Assert.True((bool)_scores["isPlayer"]);
+        Assert.Equal(BattlePhase.BattleEnded, battle.GetBattlePhase());
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
     public void StepsSoundWhenAFootLands()
     {
         StartGame();

@@ -4,8 +4,8 @@ using UnityEngine;
 namespace Core.Character
 {
     /// <summary>
-    /// Runs an offline battle of its two fighters: types them before their Start, starts the
-    /// battle, and when one dies sends the result to the server.
+    /// Runs a battle of its two fighters: types them offline before their Start when the opponent
+    /// is this client's bot, starts the battle, and when one dies sends the result to the server.
     /// </summary>
     public class BattleManager : MonoBehaviour
     {
@@ -21,6 +21,11 @@ namespace Core.Character
 
         private void Awake()
         {
+            // An online opponent's copy belongs to another client: PhotonPlayerMain.Start types
+            // both fighters by ownership.
+            if (!_opponent.photonView.owner.IsLocal)
+                return;
+
             _player.SetCharacterType(CharacterType.PlayerOffline);
             _opponent.SetCharacterType(CharacterType.OpponentOffline);
         }
