@@ -179,6 +179,10 @@ public class UpgradeController : IUpgradeController
 
 	private void RemoveTicker (IWeapon weapon)
 	{
+		// The countdown stops too, so a completion sped up by an ad is not requested again.
+		CmdWait ticker;
+		if (_upgradeMap.TryGetValue(weapon.Entity.ID, out ticker))
+			ticker.Undo();
 		_upgradeMap.Remove(weapon.Entity.ID);
 	}
 

@@ -100,14 +100,16 @@ public class WeaponUIController : MonoBehaviour
     {
         var weapon = this.GetWeapon(this._currentWeaponIndex);
         var currentLevelData = weapon.ActiveProperties;
-        // Requires an upgrade entry at CurrentLevel + 1, so reading this at the last level throws.
-        var upgradeInfo = weapon.Data.Upgrades.ElementAt(weapon.CurrentLevel + 1);
+        // At the last level there is no next entry: its own stats show with no gains.
+        var upgradeInfo = weapon.IsMaxWeaponLvl() ? null : weapon.Data.Upgrades.ElementAt(weapon.CurrentLevel + 1);
         // The next level's gain in average damage, shown as the forge shows it.
-        var damageGain = 0.5f * (upgradeInfo.MinDamage + upgradeInfo.MaxDamage - currentLevelData.MinDamage - currentLevelData.MaxDamage);
+        var damageGain = upgradeInfo == null ? string.Empty : string.Format(" <color=#105815>(+{0})</color>",
+            0.5f * (upgradeInfo.MinDamage + upgradeInfo.MaxDamage - currentLevelData.MinDamage - currentLevelData.MaxDamage));
+        var speedGain = upgradeInfo == null ? string.Empty : " <color=#105815>(+32)</color>";
 
         return new StringBuilder().
-            AppendFormat("<sprite=2> {0} - {1} <color=#105815>(+{2})</color> \n\n", currentLevelData.MinDamage, currentLevelData.MaxDamage, damageGain).
-            AppendFormat("<sprite=3> {0} <color=#105815>(+32)</color> \n\n", currentLevelData.AnimationMod).
+            AppendFormat("<sprite=2> {0} - {1}{2} \n\n", currentLevelData.MinDamage, currentLevelData.MaxDamage, damageGain).
+            AppendFormat("<sprite=3> {0}{1} \n\n", currentLevelData.AnimationMod, speedGain).
             AppendFormat("<sprite=4> {0}", weapon.Data.Style)
                 .ToString();
     }

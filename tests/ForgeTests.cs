@@ -204,6 +204,11 @@ public class ForgeTests : GameTest
 
         Assert.Equal(1, Weapon("Sword").CurrentLevel);
         Assert.True(_buttons.activeSelf);
+
+        // The replaced countdown's end asks for no second completion.
+        EngineHost.Seconds(61f);
+        Assert.Equal(1, Weapon("Sword").CurrentLevel);
+        Assert.Equal("1", Instance(Me, "Sword").CustomData["Level"]);
     }
 
     [Fact]
@@ -238,6 +243,21 @@ public class ForgeTests : GameTest
         Assert.Equal("Axe", GameController.Instance.UpgradeController.SheduledUpgrades().Single().WeaponId);
         Assert.Equal(0, Me.VirtualCurrency["SR"]);
         Assert.Equal("Axe", name.text);
+    }
+
+    [Fact]
+    public void OldWeaponScreenShowsALastLevelsOwnStats()
+    {
+        var player = DevicePlayer("Axe");
+        Data(Instance(player, "Axe"))["Level"] = "1";
+        StartGame();
+        var description = Make<TextMeshProUGUI>();
+        var meshes = new List<GameObject> { Named("Sword_01"), Named("Axe_01"), Named("Shield_Sword_01") };
+        var screen = Make<WeaponUIController>("_nameLabel", Make<TextMeshProUGUI>(), "_descriptionLabel", description, "_selectButton", Make<Button>(), "_buttonLabel", Make<TextMeshProUGUI>(), "_weaponMeshes", meshes);
+
+        screen.ChangeWeapon(1);
+
+        Assert.Equal("<sprite=2> 22 - 36 \n\n<sprite=3> 0.85 \n\n<sprite=4> TwoHand", description.text);
     }
 
     [Fact]
