@@ -50,7 +50,7 @@ public class ShopTests : GameTest
 
         Assert.Equal(new[] { "Axe", "Sword and shield" }, weapons.Items.Select(i => i.ItemName));
         Assert.Equal("<size=120%><sprite=\"atlass-for-tmp\" name=\"icon-coins\"></size>250", weapons.Items[1].ItemValue);
-        Assert.Null(weapons.Items[0].ItemIcon);
+        Assert.Equal("Axe", weapons.Items[0].ItemIcon.name);
         Assert.Equal("Small lootbox", lootbox.Name);
         Assert.Equal("Watch and get", lootbox.Value);
         Assert.Equal(weapons.Items[0].ItemValue, axe.Value);

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's services (UnityEngine and its Events, UI, SceneManagement and
-// Analytics namespaces): the log, PlayerPrefs in memory, input the host sets, scene loads without
-// scenes, events, and UI components that hold what is set.
+// Analytics namespaces): the log, PlayerPrefs in memory, resources without art, input the host sets,
+// scene loads without scenes, events, and UI components that hold what is set.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -46,6 +46,17 @@ namespace UnityEngine
         {
             object value;
             return Values.TryGetValue(key, out value) && value is T ? (T)value : defaultValue;
+        }
+    }
+
+    public static class Resources
+    {
+        /// <summary>No art ships here: a blank placeholder of the asked type, named after the path.</summary>
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            var placeholder = (Object)Activator.CreateInstance(systemTypeInstance);
+            placeholder.name = path;
+            return placeholder;
         }
     }
 

@@ -1,7 +1,9 @@
+using UnityEngine;
+
 namespace Core.Resource
 {
     /// <summary>
-    /// Looks art up by id. The game ships no art here, so every lookup gives null.
+    /// Looks art up by id in the engine's resources.
     /// </summary>
     public class ResourceManager
     {
@@ -14,7 +16,7 @@ namespace Core.Resource
 
         public void Get<T>(out T resource, string id) where T : class
         {
-            resource = null;
+            resource = Resources.Load(id, typeof(T)) as T;
         }
     }
 }
