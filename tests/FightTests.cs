@@ -104,12 +104,8 @@ public class FightTests : GameTest
     {
         FightServer();
         StartGame();
-        var player = Fighter("Player", Vector3.zero, false);
-        var opponent = Fighter("Opponent", new Vector3(0f, 0f, 1f), false);
-        EngineHost.SetRemote(opponent.photonView);
-        var battle = Make<BattleManager>("_player", player, "_opponent", opponent);
-        player.gameObject.SetActive(true);
-        opponent.gameObject.SetActive(true);
+        PhotonPlayerMain player, opponent;
+        var battle = Battle(out player, out opponent, true);
         EngineHost.SetOnScreenAxis("Vertical", 1f);
         EngineHost.Frames(3);
 

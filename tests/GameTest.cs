@@ -120,14 +120,18 @@ public abstract class GameTest
         return main;
     }
 
-    /// <summary>The offline battle scene: a player at the origin and a bot facing it.</summary>
-    protected static BattleManager Battle(out PhotonPlayerMain player, out PhotonPlayerMain bot)
+    /// <summary>
+    /// The battle scene: a player at the origin and a bot facing it, or online, another client's
+    /// fighter.
+    /// </summary>
+    protected static BattleManager Battle(out PhotonPlayerMain player, out PhotonPlayerMain opponent, bool online = false)
     {
         player = Fighter("Player", Vector3.zero, false);
-        bot = Fighter("Bot", new Vector3(0f, 0f, 1f), true);
-        var battle = Make<BattleManager>("_player", player, "_opponent", bot);
+        opponent = Fighter(online ? "Opponent" : "Bot", new Vector3(0f, 0f, 1f), !online);
+        if (online) EngineHost.SetRemote(opponent.photonView);
+        var battle = Make<BattleManager>("_player", player, "_opponent", opponent);
         player.gameObject.SetActive(true);
-        bot.gameObject.SetActive(true);
+        opponent.gameObject.SetActive(true);
         return battle;
     }
 }
