@@ -8,6 +8,7 @@ using Weapons;
 using System.Linq;
 using System.Text;
 using TMPro;
+using UI.Forge;
 
 public class WeaponUIController : MonoBehaviour
 {
@@ -102,13 +103,10 @@ public class WeaponUIController : MonoBehaviour
         var currentLevelData = weapon.ActiveProperties;
         // At the last level there is no next entry: its own stats show with no gains.
         var upgradeInfo = weapon.IsMaxWeaponLvl() ? null : weapon.Data.Upgrades.ElementAt(weapon.CurrentLevel + 1);
-        // The next level's gain in average damage, shown as the forge shows it.
-        var damageGain = upgradeInfo == null ? string.Empty : string.Format(" <color=#105815>(+{0})</color>",
-            0.5f * (upgradeInfo.MinDamage + upgradeInfo.MaxDamage - currentLevelData.MinDamage - currentLevelData.MaxDamage));
         var speedGain = upgradeInfo == null ? string.Empty : " <color=#105815>(+32)</color>";
 
         return new StringBuilder().
-            AppendFormat("<sprite=2> {0} - {1}{2} \n\n", currentLevelData.MinDamage, currentLevelData.MaxDamage, damageGain).
+            AppendFormat("{0} \n\n", WeaponInfoViewModel.GetWeaponDamageInfo(currentLevelData, upgradeInfo)).
             AppendFormat("<sprite=3> {0}{1} \n\n", currentLevelData.AnimationMod, speedGain).
             AppendFormat("<sprite=4> {0}", weapon.Data.Style)
                 .ToString();

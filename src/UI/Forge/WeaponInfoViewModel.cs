@@ -128,12 +128,12 @@ namespace UI.Forge
                 .ToString();
         }
         
-        private string GetWeaponDamageInfo(WeaponLevelData prop)
+        private static string GetWeaponDamageInfo(WeaponLevelData prop)
         {
             return string.Format("<sprite=2> {0} - {1}", prop.MinDamage, prop.MaxDamage);
         }
         
-        private string GetWeaponDamageInfo(WeaponLevelData prop, WeaponLevelData nextLvlProp)
+        public static string GetWeaponDamageInfo(WeaponLevelData prop, WeaponLevelData nextLvlProp)
         {
             if (nextLvlProp == null)
             {
