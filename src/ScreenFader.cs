@@ -100,6 +100,9 @@ public class ScreenFader : SingletonMonoBehaviour<ScreenFader>
             .SetAutoKill(true)
             .OnComplete(() =>
             {
+                // Completes this fader's loading fade too, before any listener starts a new fade;
+                // other tweens in the game run on.
+                DOTween.Complete(_loadingImg, false);
                 OnFadeOutComplete.Invoke();
                 _fadeImg.raycastTarget = false;
                 _loadingImg.raycastTarget = false;
@@ -107,8 +110,6 @@ public class ScreenFader : SingletonMonoBehaviour<ScreenFader>
                 {
                     callback();
                 }
-                // Completes every active DOTween tween in the game, not only this fader's.
-                DOTween.CompleteAll(false);
             });
     }
 

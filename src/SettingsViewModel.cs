@@ -250,8 +250,9 @@ public class SettingsViewModel : MonoBehaviour, INotifyPropertyChanged
         EnableMusic = GameSettings.EnableMusic;
         EnableSound = GameSettings.EnableSound;
         EnableRuLang = GameSettings.EnableRuLang;
-        // IsConnected has no setter, so its change must be announced explicitly.
+        // IsConnected has no setter, so its change, and its colour's, must be announced explicitly.
         OnPropertyChanged("IsConnected");
+        OnPropertyChanged("ConnectedColor");
     }
 
     private void OnPropertyChanged(string propertyName)

@@ -54,6 +54,7 @@ namespace DG.Tweening
         internal Ease Ease;
         internal bool AutoKill = true;
         internal TweenCallback Completed;
+        internal object Target;
 
         /// <summary>Moves the tween on; true once its last loop is over.</summary>
         internal bool Advance(float deltaTime)
@@ -96,9 +97,17 @@ namespace DG.Tweening
             return done.Length;
         }
 
-        internal static Tweener Start(float duration, Action<float> apply)
+        /// <summary>Completes the running tweens of one target, as CompleteAll does.</summary>
+        public static int Complete(object target, bool withCallbacks = false)
         {
-            var tween = new Tweener { Duration = duration, Apply = apply };
+            var done = Running.Where(t => t.Target == target && t.Loops >= 0).ToArray();
+            foreach (var tween in done) End(tween);
+            return done.Length;
+        }
+
+        internal static Tweener Start(float duration, Action<float> apply, object target = null)
+        {
+            var tween = new Tweener { Duration = duration, Apply = apply, Target = target };
             Running.Add(tween);
             return tween;
         }
@@ -161,7 +170,7 @@ namespace DG.Tweening
                 var color = target.color;
                 color.a = start + (endValue - start) * s;
                 target.color = color;
-            });
+            }, target);
         }
 
         /// <summary>The axis-add modes turn by the angles on top of the start; the others turn to them.</summary>

@@ -1,7 +1,7 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing), a billing stand-in: there is no store on this
 // machine, so initialisation fails unless a test's own call opens one through StoreHost, and then
-// every purchase is declined (unpaid) unless the test made the next one paid. Answers come on a
-// later frame.
+// every purchase is declined (unpaid) unless the test made the next one paid. A paid purchase left
+// pending and not confirmed is sent again when the store next starts. Answers come on a later frame.
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json;
@@ -52,6 +52,7 @@ namespace UnityEngine.Purchasing
     {
         ProductCollection products { get; }
         void InitiatePurchase(string productId);
+        void ConfirmPendingPurchase(Product product);
     }
 
     public interface IExtensionProvider
@@ -63,6 +64,7 @@ namespace UnityEngine.Purchasing
     {
         internal static Dictionary<string, string> Prices;
         internal static bool NextPaid;
+        internal static readonly List<Product> Pending = new List<Product>();
         private static int _transactions;
 
         /// <summary>Opens a store with a localized price text per product id.</summary>
@@ -77,6 +79,7 @@ namespace UnityEngine.Purchasing
         {
             Prices = null;
             NextPaid = false;
+            Pending.Clear();
         }
     }
 
@@ -146,6 +149,8 @@ namespace UnityEngine.Purchasing
                 metadata = new ProductMetadata { localizedPriceString = prices.TryGetValue(d.id, out var price) ? price : string.Empty }
             }).ToArray());
             Engine.Later(() => listener.OnInitialized(store, store));
+            foreach (var pending in StoreHost.Pending.Where(p => store.products.WithID(p.definition.id) != null).ToArray())
+                Engine.Later(() => store.Process(pending));
         }
 
         private sealed class Store : IStoreController, IExtensionProvider
@@ -160,7 +165,7 @@ namespace UnityEngine.Purchasing
 
             public ProductCollection products { get; private set; }
 
-            /// <summary>A paid purchase carries a receipt in the store's JSON shape.</summary>
+            /// <summary>A paid purchase is a product of its own with a receipt in the store's JSON shape.</summary>
             public void InitiatePurchase(string productId)
             {
                 var product = products.WithID(productId);
@@ -173,9 +178,20 @@ namespace UnityEngine.Purchasing
                 var transaction = StoreHost.NextTransaction();
                 var json = JsonConvert.SerializeObject(new { orderId = transaction, productId, purchaseState = 0 });
                 var payload = JsonConvert.SerializeObject(new { json, signature = "unsigned-stand-in" });
-                product.receipt = JsonConvert.SerializeObject(new { Store = "GooglePlay", TransactionID = transaction, Payload = payload });
-                Engine.Later(() => _listener.ProcessPurchase(new PurchaseEventArgs(product)));
+                var bought = new Product { definition = product.definition, metadata = product.metadata };
+                bought.receipt = JsonConvert.SerializeObject(new { Store = "GooglePlay", TransactionID = transaction, Payload = payload });
+                Engine.Later(() => Process(bought));
             }
+
+            /// <summary>The purchase stays pending until it is confirmed, unless the listener completes it.</summary>
+            public void Process(Product product)
+            {
+                if (!StoreHost.Pending.Contains(product)) StoreHost.Pending.Add(product);
+                if (_listener.ProcessPurchase(new PurchaseEventArgs(product)) == PurchaseProcessingResult.Complete)
+                    StoreHost.Pending.Remove(product);
+            }
+
+            public void ConfirmPendingPurchase(Product product) { StoreHost.Pending.Remove(product); }
         }
     }
 }

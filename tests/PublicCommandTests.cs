@@ -53,7 +53,7 @@ public class PublicCommandTests : GameTest
     }
 
     [Fact]
-    public void TestStrategyAnswersOnceWithinSixSeconds()
+    public void TestStrategyAnswersEachBuyWithinSixSeconds()
     {
         var products = new List<IProductModel> { new StoreItem { ID = "a" }, new StoreItem { ID = "b" } };
         var results = new List<IPurchaseResult>();
@@ -63,8 +63,9 @@ public class PublicCommandTests : GameTest
         strategy.Buy(null);
         EngineHost.Seconds(6.1f);
 
-        var result = Assert.Single(results);
-        Assert.Contains(result.Result, new[] { ResultType.Success, ResultType.NotEnoughMoney, ResultType.Error });
+        Assert.Equal(2, results.Count);
+        Assert.Contains(results.Single(r => r.model != null).Result, new[] { ResultType.Success, ResultType.NotEnoughMoney, ResultType.Error });
+        Assert.Equal(ResultType.Error, results.Single(r => r.model == null).Result);
         Assert.False(strategy.IsValid(null));
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using DG.Tweening;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -23,6 +24,8 @@ public class ScreenFadeTests : GameTest
         fader.OnFadeInComplete.AddListener(() => order.Add("in"));
         fader.OnFadeOutComplete.AddListener(() => order.Add("out"));
         Assert.False(fade.raycastTarget);
+        var other = Named("other", true).transform;
+        other.DOMove(Vector3.one, 5f);
 
         fader.FadeIn(true, () => order.Add("callback"));
         Assert.True(fade.raycastTarget);
@@ -37,6 +40,8 @@ public class ScreenFadeTests : GameTest
         Assert.Equal(new[] { "in", "callback", "out" }, order);
         Assert.False(fade.raycastTarget);
         Assert.NotEqual(0f, spinner.localEulerAngles.z);
+        // Other tweens in the game run on.
+        Assert.InRange(other.position.x, 0.1f, 0.3f);
     }
 
     [Fact]

@@ -5,6 +5,7 @@ using Core.Commands.Social.Playfab;
 using PlayFab;
 using Shop;
 using Shop.Data;
+using Shop.Strategies;
 using TMPro;
 using UI.Shop;
 using UnityEngine;
@@ -80,6 +81,11 @@ public class ShopTests : GameTest
         Assert.Equal("Not enough money for Axe.", Buy("Axe"));
         Assert.Equal(200, Me.VirtualCurrency["GO"]);
         Assert.Single(Me.Inventory, i => i.ItemId == "Axe");
+
+        // A product with no gold price is refused with an answer.
+        var results = new List<IPurchaseResult>();
+        new GoldStrategy(results.Add).Buy(Product("Lootbox_mini"));
+        Assert.Equal(ResultType.Error, results.Single().Result);
     }
 
     [Fact]
@@ -101,6 +107,11 @@ public class ShopTests : GameTest
         Wallet.Instance.Set(Wallet.CurrencyType.RV, 0);
         Assert.Equal("No videos for Small lootbox left today.", Buy("Lootbox_mini"));
         Assert.Equal(2, Me.Inventory.Count(i => i.ItemId == "Lootbox_mini"));
+
+        // A product with no video price is refused with an answer.
+        var results = new List<IPurchaseResult>();
+        new RewardedVideoStrategy(ShopController.Instance.Products, results.Add).Buy(Product("Axe"));
+        Assert.Equal(ResultType.Error, results.Single().Result);
     }
 
     [Fact]
@@ -148,6 +159,12 @@ public class ShopTests : GameTest
         Assert.Equal("Gold pack is yours!", Buy("Gold_pack"));
         EngineHost.Frames(1);
         Assert.Equal(1500f, Wallet.Instance.Get(Wallet.CurrencyType.GO));
+
+        // The store sends the purchase whose check failed again at the next start.
+        EngineHost.Restart();
+        PurchaseUi();
+        EngineHost.Frames(3);
+        Assert.Equal(2500, Me.VirtualCurrency["GO"]);
     }
 
     [Fact]

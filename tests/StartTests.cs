@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Core;
 using Core.Network;
+using Core.Commands.Social.Playfab;
 using Core.Network.Social;
 using PlayFab.ClientModels;
 using UnityEngine;
@@ -12,7 +13,8 @@ public class StartTests : GameTest
     [Fact]
     public void StartSignsInByDeviceAndLoadsTheTitleAndThePlayer()
     {
-        // A character the catalog does not know is logged and skipped.
+        // A catalog item without tags loads; a character the catalog does not know is logged and skipped.
+        ChangeTitle(t => t["Catalog"][5]["Tags"] = null);
         DevicePlayer("Axe").Inventory.Add(new ItemInstance { ItemId = "Ghost", ItemInstanceId = "g", ItemClass = "Character" });
 
         var game = StartGame();
@@ -51,5 +53,21 @@ public class StartTests : GameTest
 
         Assert.Same(player, Me);
         Assert.Equal(2, GameController.Instance.Characters.Count);
+    }
+
+    [Fact]
+    public void SigningInAgainWhileSignedInLinksGoogleAndReportsOnce()
+    {
+        StartGame();
+        GooglePlayGames.GoogleHost.SignIn("google-7", "code-7");
+        var results = 0;
+        var auth = CmdAuthenticate.Get();
+        auth.AddListener(r => results++);
+
+        auth.Execute();
+        EngineHost.Frames(6);
+
+        Assert.Equal(1, results);
+        Assert.Equal("google-7", Me.GoogleId);
     }
 }

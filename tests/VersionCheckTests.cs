@@ -19,7 +19,7 @@ public class VersionCheckTests : GameTest
 
         modal.ButtonClick();
 
-        Assert.Single(EngineHost.Log, l => l.StartsWith("Application.OpenURL market://details?q=pname:"));
+        Assert.Single(EngineHost.Log, l => l == "Application.OpenURL market://details?id=com.IxreVik.SlashPolygon");
         Assert.True(modal.IsShown);
     }
 

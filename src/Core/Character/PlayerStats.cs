@@ -146,15 +146,15 @@ namespace Core.Character {
 
 
         /// <summary>
-        /// The health-change event fires before health is reduced, and health only drops while a
+        /// The health-change event fires after health is reduced, and health only drops while a
         /// stamina restorer coroutine is running. The sign of damage is ignored.
         /// </summary>
         public void Damage(float damage, PhotonPlayerMain damagerMain)
         {
             _lastDamager = damagerMain;
-            OnChangeHealth.Invoke();
             if (_staminaRestorer != null)
                 _health -= Mathf.Abs(damage);
+            OnChangeHealth.Invoke();
         }
 
 

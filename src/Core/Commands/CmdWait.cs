@@ -86,9 +86,11 @@ namespace Core.Commands {
             CurrentState = CMDState.Running;
             while (_tempExec < _executionTime) {
 
-                // The fail check happens before OnExecute on each frame.
-                if (FailCondition != null && FailCondition())
+                // The fail check happens before OnExecute on each frame, and a failure ends the wait.
+                if (FailCondition != null && FailCondition()) {
                     Fail();
+                    yield break;
+                }
 
                 if (OnExecute != null) {
                     OnExecute();

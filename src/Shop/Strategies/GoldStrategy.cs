@@ -26,6 +26,7 @@ namespace Shop.Strategies
         {
             if (!IsValid(model))
             {
+                _callback(new PurchaseResult(model, ResultType.Error));
                 return;
             }
 

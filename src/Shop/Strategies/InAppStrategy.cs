@@ -148,8 +148,9 @@ namespace Shop.Strategies
         }
 
         /// <summary>
-        /// Returns Complete before verification finishes, so the store will not send this purchase
-        /// again if the check fails; the result arrives only through the command listener.
+        /// Returns Pending, so the store keeps the purchase until verification succeeds and confirms
+        /// it; after a failed check the store sends it again. The result arrives only through the
+        /// command listener.
         /// </summary>
         public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e)
         {
@@ -162,6 +163,7 @@ namespace Shop.Strategies
                 if (result.IsSuccess)
                 {
                     SendSuccess(e.purchasedProduct);
+                    _controller.ConfirmPendingPurchase(e.purchasedProduct);
                 }
                 else
                 {
@@ -171,7 +173,7 @@ namespace Shop.Strategies
             });
             command.Execute();
 
-            return PurchaseProcessingResult.Complete;
+            return PurchaseProcessingResult.Pending;
         }
 
         void SendCallback(IProductModel model, ResultType resultType)

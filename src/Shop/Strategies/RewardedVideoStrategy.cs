@@ -29,9 +29,8 @@ namespace Shop.Strategies
             IPurchaseResult result = null;
             if (!IsValid(model))
             {
-                // Here result is set but never sent, so the caller gets no callback for an invalid
-                // model.
                 result = new PurchaseResult(model, ResultType.Error);
+                _callback.Invoke(result);
             } else if (!Wallet.Instance.CanBuy(Wallet.CurrencyType.RV, 1))
             {
                 _callback.Invoke( new PurchaseResult(model, ResultType.NotEnoughRewardedVideo));

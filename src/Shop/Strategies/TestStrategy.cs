@@ -51,9 +51,6 @@ namespace Shop.Strategies
             var clientCom = CmdWait.Get(UnityEngine.Random.Range(0f, 6f), () =>
             {
                 if (_callback != null) _callback.Invoke(result);
-                // The callback is used once and cleared, so later Buy calls on this instance
-                // report nothing.
-                _callback = null;
             });
             clientCom.Execute();
         }

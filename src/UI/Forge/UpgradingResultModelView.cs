@@ -63,6 +63,8 @@ namespace UI.Forge
         [Binding]
         public void OkButtonClick()
         {
+            // Hidden first, so a window the action shows, such as Connecting, stays up.
+            Hide();
             if (_onAcept != null)
             {
                 _onAcept();
@@ -70,7 +72,6 @@ namespace UI.Forge
 
             // Cleared after running so a later Ok in another state cannot repeat the trade.
             _onAcept = null;
-            Hide();
         }
 
         [Binding]

@@ -46,7 +46,7 @@ namespace Core.Commands.Social.Playfab {
 
             // A cloud script error arrives in a successful response, so it has to be checked here
             // separately.
-            if (result.Error != null && result.Error.Message != null) {
+            if (result.Error != null || result.FunctionResult == null) {
                 RaiseOnResult(new NetCommandResult(false));
                 return;
             }

@@ -40,7 +40,7 @@ namespace Core.Commands.Social.Playfab {
 
             // Script errors come back inside a successful call, so they are treated as failure
             // here.
-            if (result.Error != null && result.Error.Message != null) {
+            if (result.Error != null) {
                 RaiseOnResult(new NetCommandResult(false));
                 return;
             }     

@@ -43,13 +43,14 @@ namespace Core.Commands.Social.Playfab
 
             InitGpgs();
        
-            // A session that is already logged in without a Google id tries to link Google. Unless
-            // linking already reported, it goes on to a full authentication.
+            // A session that is already logged in without a Google id tries to link Google, and
+            // reports once, through linking; it never runs a second authentication.
             if (PlayFabClientAPI.IsClientLoggedIn () ) {                
                 //если гугл акк не выбран, то меняем быстрый вход на вход в аккаунт
                 if(string.IsNullOrEmpty(GPGSPlayfabSocial.Instance.SocialId))
                 {
                     AuthAndLink();
+                    return;
                 }else{
                     RaiseOnResult (new NetCommandResult (true));
                     return;
@@ -235,13 +236,15 @@ namespace Core.Commands.Social.Playfab
 
         /// <summary>
         /// Any Google login error falls back to a device-id login; only AccountNotFound also asks
-        /// for linking afterwards.
+        /// for linking afterwards, and any other error clears the social id, as nothing is linked.
         /// </summary>
         void OnLoginWithGoogleError(PlayFabError err)
         {
             if(err.Error == PlayFabErrorCode.AccountNotFound)
             {
                 _linkRequred = true;
+            }else{
+                GPGSPlayfabSocial.Instance.SocialId = string.Empty;
             }
             
             LoginWithCustomId();

@@ -87,7 +87,7 @@ namespace Core.Commands.Social.Playfab
 
         void RedirectToStore()
         {
-            Application.OpenURL ("market://details?q=pname:com.IxreVik.SlashPolygon/");
+            Application.OpenURL ("market://details?id=com.IxreVik.SlashPolygon");
         }
 
 

@@ -44,16 +44,13 @@ namespace Core.Commands.Social.Playfab
 
         private void OnRequestResult(ExecuteCloudScriptResult result)
         {
-            // A script error with a null message counts as success here, and the FunctionResult is
-            // then parsed.
-            if (result.Error != null && result.Error.Message != null)
+            // Any script error, or a script that returns nothing, is a failure.
+            if (result.Error != null || result.FunctionResult == null)
             {
                 RaiseOnResult(new NetCommandResult(false));
                 return;
             }
             
-            // Throws if the script returned nothing, because FunctionResult is null and ToString
-            // is called on it.
             RaiseOnResult(new Result(true, result.FunctionResult.ToString()));
         }
 

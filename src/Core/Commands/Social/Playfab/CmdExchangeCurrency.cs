@@ -55,7 +55,7 @@ namespace Core.Commands.Social.Playfab
 
         private void OnRequestResult(ExecuteCloudScriptResult requestResult)
         {
-            if (requestResult.Error != null && requestResult.Error.Message != null)
+            if (requestResult.Error != null || requestResult.FunctionResult == null)
             {
                 RaiseOnResult(new NetCommandResult(false));
                 return;

@@ -32,8 +32,8 @@ namespace Core.Commands.Social.Playfab
 
             foreach (var item in result.Catalog)
             {
-                // Tags must be non-null, or this line throws and no result is raised.
-                var entity = new Core.Items.Catalog.Item(item.ItemId,item.CustomData,item.DisplayName, item.ItemClass, item.Tags.ToArray());
+                // An item without tags gets an empty list of them.
+                var entity = new Core.Items.Catalog.Item(item.ItemId,item.CustomData,item.DisplayName, item.ItemClass, item.Tags == null ? new string[0] : item.Tags.ToArray());
                 list.Add(entity);
             }
 

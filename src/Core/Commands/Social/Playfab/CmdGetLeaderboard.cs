@@ -35,9 +35,8 @@ namespace Core.Commands.Social.Playfab
         
         private void RequestCallback(ExecuteCloudScriptResult result)
         {
-            // An error with an empty message is treated as success, which differs from the
-            // null-only check in other commands.
-            if(result.Error!=null&&!string.IsNullOrEmpty(result.Error.Message))
+            // Any script error, or a script that returns nothing, is a failure.
+            if(result.Error!=null||result.FunctionResult==null)
                 RaiseOnResult(new NetCommandResult(false));
             else
                 RaiseOnResult(new Result(result.FunctionResult.ToString(),true));

@@ -37,10 +37,11 @@ namespace Core.Commands.Social.Playfab
 
         private void OnRequestCompleteCallback(ExecuteCloudScriptResult result)
         {
-            // Any script error stops the method silently, so neither the merge nor the reload
+            // Any script error is logged and stops the method, so neither the merge nor the reload
             // happens.
             if (result.Error != null)
             {
+                Debug.LogError(result.Error.Message);
                 return;
             }
 

@@ -80,16 +80,16 @@ namespace Core.Commands.Social.Playfab
             {
                 var typedInstances = inventoryItems.FindAll(i => i.ItemId == id);
 
-                // One InventoryItem is added per instance, not per type; an ItemId with 3
-                // instances yields 3 entries, each holding all 3 instance IDs.
+                // One InventoryItem is added per type, with the first instance's data; an ItemId
+                // with 3 instances yields 1 entry holding all 3 instance IDs.
+                var item = new InventoryItem(id,
+                                             typedInstances[0].CustomData,
+                                             typedInstances[0].ItemClass, typedInstances.Select(v => v.ItemInstanceId).ToArray());
+
+                list.Add(item);
+
                 foreach (var instance in typedInstances)
                 {
-                    var item = new InventoryItem(instance.ItemId,
-                                                 instance.CustomData,
-                                                 instance.ItemClass, typedInstances.Select(v => v.ItemInstanceId).ToArray());
-                
-                    list.Add(item);
-                    
                     // Only items whose class is Character, ignoring case, mark a local character
                     // as owned.
                     if(!string.IsNullOrEmpty(instance.ItemClass)&&instance.ItemClass.Equals("Character",StringComparison.OrdinalIgnoreCase))

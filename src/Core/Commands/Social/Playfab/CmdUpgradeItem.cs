@@ -43,7 +43,7 @@ namespace Core.Commands.Social.Playfab
 
         private void OnRequestResult(ExecuteCloudScriptResult result)
         {
-            if (result.Error != null && result.Error.Message != null)
+            if (result.Error != null || result.FunctionResult == null)
             {
                 RaiseOnResult(new NetCommandResult(false));
                 return;
