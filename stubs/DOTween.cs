@@ -92,15 +92,18 @@ namespace DG.Tweening
         /// <summary>Completes every running tween that can end, running its OnComplete.</summary>
         public static int CompleteAll(bool withCallbacks = false)
         {
-            var done = Running.Where(t => t.Loops >= 0).ToArray();
-            foreach (var tween in done) End(tween);
-            return done.Length;
+            return Complete(t => true);
         }
 
         /// <summary>Completes the running tweens of one target, as CompleteAll does.</summary>
         public static int Complete(object target, bool withCallbacks = false)
         {
-            var done = Running.Where(t => t.Target == target && t.Loops >= 0).ToArray();
+            return Complete(t => t.Target == target);
+        }
+
+        private static int Complete(Func<Tween, bool> which)
+        {
+            var done = Running.Where(t => t.Loops >= 0 && which(t)).ToArray();
             foreach (var tween in done) End(tween);
             return done.Length;
         }
