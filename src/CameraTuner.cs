@@ -7,7 +7,7 @@ public class CameraTuner : MonoBehaviour
 {
     [SerializeField] private CinemachineFreeLook _cinemachineFreeLook;
     [SerializeField] private float _cameraSens = 2;
-    private bool _isDidIt;
+    private bool _isTargetFound;
     private Transform _playerTransform;
     private Transform _targetForCamTransform;
 
@@ -20,12 +20,12 @@ public class CameraTuner : MonoBehaviour
 
     private void Update()
     {
-        if (!_isDidIt)
+        if (!_isTargetFound)
             return;
 
-        var targetForCamTransform = _playerTransform.position + _playerTransform.forward * 3;
+        var targetPosition = _playerTransform.position + _playerTransform.forward * 3;
         _targetForCamTransform.position = Vector3.Lerp(_targetForCamTransform.position,
-            targetForCamTransform, Time.deltaTime * _cameraSens);
+            targetPosition, Time.deltaTime * _cameraSens);
 
         var isClose = false;
 #if !MOBILE_CAMERA
@@ -38,7 +38,7 @@ public class CameraTuner : MonoBehaviour
 
     private IEnumerator FindTargetForCam()
     {
-        while (!_isDidIt)
+        while (!_isTargetFound)
         {
             var playerMains = FindObjectsOfType<PhotonPlayerMain>();
 
@@ -52,7 +52,7 @@ public class CameraTuner : MonoBehaviour
                     _targetForCamTransform = new GameObject("CameraTarget").transform;
                     _cinemachineFreeLook.LookAt = _targetForCamTransform;
                     
-                    _isDidIt = true;
+                    _isTargetFound = true;
                     
                     break;
                 }

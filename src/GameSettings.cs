@@ -64,9 +64,9 @@ public class GameSettings
     public void SwitchRuLang(bool state)
     {
         EnableRuLang = state;
-        string tmp = state ? "ru" : "en";
-        PlayerPrefs.SetString(LANG_ID, tmp);
-        SingletonMonoBehaviour<Localization.LocalizationController>.Instance.ChangeLanguage(tmp);
+        string language = state ? "ru" : "en";
+        PlayerPrefs.SetString(LANG_ID, language);
+        SingletonMonoBehaviour<Localization.LocalizationController>.Instance.ChangeLanguage(language);
         RaiseUpdate();
     }
 

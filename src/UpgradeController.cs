@@ -102,11 +102,11 @@ public class UpgradeController : IUpgradeController
 					response = new NotEnoughUpgradeResult(UpgradeResultType.NotEnoughResources, result.Data.Data);
 					break;
 				case UpgradeResultType.UpgradeStarted:
-					var uspr = new UpgradeStartedResult(UpgradeResultType.UpgradeStarted, result.Data.Data);
-					response = uspr;
+					var startedResult = new UpgradeStartedResult(UpgradeResultType.UpgradeStarted, result.Data.Data);
+					response = startedResult;
 					// The ticker is registered before OnStartUpgrade fires, so listeners already
 					// find it in SheduledUpgrades.
-					RunTicker(weapon, uspr.Info.UpgradeTime);
+					RunTicker(weapon, startedResult.Info.UpgradeTime);
 					RaiseOnStartUpgrade (weapon);
 					break;
 			}
@@ -162,11 +162,11 @@ public class UpgradeController : IUpgradeController
 				// returns, whatever its result.
 				RaiseOnCompleteUpgrade  (weapon);
 
-				CmdGetUserInventory gui = CmdGetUserInventory.Get();
-				gui.AddListener((NetCommandResult commandResult) => {
+				CmdGetUserInventory getInventory = CmdGetUserInventory.Get();
+				getInventory.AddListener((NetCommandResult commandResult) => {
 					RaiseOnCompleteUpgrade (weapon);
 				});
-				gui.Execute();
+				getInventory.Execute();
 			}
 			else
 			{

@@ -16,13 +16,13 @@ namespace Core.Character {
 
         private Animator _anim;
         private float _sens;
-        private float _luft;
+        private float _turnThreshold;
         private bool _isRotation;
 
-        public Moving (Animator anim, float sens, float luft) {
+        public Moving (Animator anim, float sens, float turnThreshold) {
             _anim = anim;
             _sens = sens;
-            _luft = luft;
+            _turnThreshold = turnThreshold;
         }
 
         /// <summary>
@@ -61,7 +61,7 @@ namespace Core.Character {
             if (!isRot) {
                 startRot.y = Mathf.LerpAngle (startRot.y, bodyTrans.eulerAngles.y, deltaTime);
 
-            } else if (delta > _luft) _isRotation = true;
+            } else if (delta > _turnThreshold) _isRotation = true;
 
             bodyTrans.eulerAngles = startRot;
 

@@ -22,17 +22,17 @@ namespace Core.Commands {
 
         private float _executionTime;
 
-        private float _tempExec;
+        private float _executedTime;
 
         public float EstimateInSeconds {
             get {
-                return _executionTime - _tempExec;
+                return _executionTime - _executedTime;
             }
         }
 
         public float ExecutedTime {
             get {
-                return _tempExec;
+                return _executedTime;
             }
         }
 
@@ -40,7 +40,7 @@ namespace Core.Commands {
             get {
                 // The clamp keeps progress between 0 and 1; a zero duration gives NaN from 0/0,
                 // and Clamp01 turns that into 0.
-                return Mathf.Clamp01(_tempExec / _executionTime);
+                return Mathf.Clamp01(_executedTime / _executionTime);
             }
         }
 
@@ -51,7 +51,7 @@ namespace Core.Commands {
             OnFail = onFail;
             FailCondition = failCondition;
             _executionTime = executionTime;
-            _tempExec = 0;
+            _executedTime = 0;
             CurrentState = CMDState.Inited;
         }
 
@@ -79,12 +79,12 @@ namespace Core.Commands {
         }
 
         public void SetExecutedTime(float time) {
-            _tempExec = time;
+            _executedTime = time;
         }
 
         private IEnumerator WaitCoroutine() {
             CurrentState = CMDState.Running;
-            while (_tempExec < _executionTime) {
+            while (_executedTime < _executionTime) {
 
                 // The fail check happens before OnExecute on each frame, and a failure ends the wait.
                 if (FailCondition != null && FailCondition()) {
@@ -96,7 +96,7 @@ namespace Core.Commands {
                     OnExecute();
                 }
                 // The time counts up by frame delta, so the last frame can go past the duration.
-                SetExecutedTime(_tempExec + Time.deltaTime);
+                SetExecutedTime(_executedTime + Time.deltaTime);
                 yield return null;
             }
             CurrentState = CMDState.Complete;
@@ -112,7 +112,7 @@ namespace Core.Commands {
         public override void Undo() {
             StopAllCoroutines();
             CurrentState = CMDState.Inited;
-            _tempExec = 0;
+            _executedTime = 0;
         }
 
         /// <summary>

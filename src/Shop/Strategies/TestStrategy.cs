@@ -31,12 +31,12 @@ namespace Shop.Strategies
             {
                 // Range(0, 100) gives 0 to 99: below 33 is Success, 34 to 65 is NotEnoughMoney
                 // with a random redirect, and anything else, 33 included, is Error.
-                int mg = UnityEngine.Random.Range(0, 100);
-                if (mg < 33)
+                int roll = UnityEngine.Random.Range(0, 100);
+                if (roll < 33)
                 {
                     result = new PurchaseResult(model, ResultType.Success);
                 }
-                else if (mg > 33 && mg < 66)
+                else if (roll > 33 && roll < 66)
                 {
                     var prodRedirect = new PurchaseRedirect(_models.PeekRandomItem(), UnityEngine.Random.Range(10, 300).ToString());
                     result = new PurchaseResult(model, ResultType.NotEnoughMoney, prodRedirect);
@@ -48,11 +48,11 @@ namespace Shop.Strategies
 
             }
 
-            var clientCom = CmdWait.Get(UnityEngine.Random.Range(0f, 6f), () =>
+            var wait = CmdWait.Get(UnityEngine.Random.Range(0f, 6f), () =>
             {
                 if (_callback != null) _callback.Invoke(result);
             });
-            clientCom.Execute();
+            wait.Execute();
         }
 
         public bool IsValid(IProductModel model)

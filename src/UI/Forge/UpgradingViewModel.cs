@@ -165,8 +165,8 @@ namespace UI.Forge
         private void DrawUpgradingGroup(SheduledUpgrade upgrade)
         {
             _upgradingGroup.SetActive(true);
-            var weponLevel = upgrade.GetWeapon();
-            StartCoroutine(UpgradeUpdating(upgrade.EstimatedTimeInSeconds, weponLevel.ActiveProperties.UpgradeData));
+            var weapon = upgrade.GetWeapon();
+            StartCoroutine(UpgradeUpdating(upgrade.EstimatedTimeInSeconds, weapon.ActiveProperties.UpgradeData));
         }
 
         private string GetValueTxt(WeaponUpgradeData data)

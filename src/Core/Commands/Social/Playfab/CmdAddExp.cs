@@ -52,9 +52,9 @@ namespace Core.Commands.Social.Playfab {
             }
             // The function result is serialized again and read as ServerData, which holds the
             // experience change and the updated inventory.
-            var receipt = result.FunctionResult.ToString();
+            var json = result.FunctionResult.ToString();
 
-            ServerData userData = JsonConvert.DeserializeObject<ServerData>(receipt);
+            ServerData userData = JsonConvert.DeserializeObject<ServerData>(json);
             
             var addExpResult = 
                 new CmdAddExpResult(true, userData, _characterInstanceId);

@@ -11,23 +11,23 @@ namespace Core.Commands.Social.Playfab
     /// </summary>
     public class CmdLoadStoreItems:NetCommand
     {
-        private string _storageId;
+        private string _storeId;
         
-        private CmdLoadStoreItems(string storageId)
+        private CmdLoadStoreItems(string storeId)
         {
-            _storageId = storageId;
+            _storeId = storeId;
         }
 
-        public static CmdLoadStoreItems Get(string storageId)
+        public static CmdLoadStoreItems Get(string storeId)
         {
-            return new CmdLoadStoreItems(storageId);
+            return new CmdLoadStoreItems(storeId);
         }
         
         public override void Execute()
         {
             var request = new GetStoreItemsRequest
             {
-                  StoreId   = _storageId
+                  StoreId   = _storeId
             };
             
             PlayFabClientAPI.GetStoreItems(request,OnSuccess,OnError);
