@@ -51,8 +51,7 @@ using System.Linq;
 
 			// Kinds absent from the inventory add 0, and a repeated ID is counted again. For
 			// example, counts of 3 and absent give 3.
-			int total = LootBoxesID.Aggregate(0, (count, i) => count + ItemCount(inventory.GetItem(i)));
-			LootboxCount = total;
+			LootboxCount = LootBoxesID.Aggregate(0, (count, i) => count + ItemCount(inventory.GetItem(i)));
 		}
 
 		private void ClearDraw()

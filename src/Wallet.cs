@@ -32,7 +32,7 @@ public class Wallet : SingletonMonoBehaviour<Wallet>
         if (!_currencies.ContainsKey(type))
             _currencies.Add(type, 0f);
 
-        return _currencies[type.ToString()];
+        return _currencies[type];
     }
 
     public void Change (CurrencyType type, int value)

@@ -110,9 +110,8 @@ namespace Shop
             // a result arrives drops the new callback.
             if (!_uiCallbacks.ContainsKey(model.ID)) _uiCallbacks.Add(model.ID, callback);
             IShopStrategy strategy = GetStrategy(model);
-            bool hasStrategy = strategy != null;
 
-            if (hasStrategy)
+            if (strategy != null)
             {
                 strategy.Buy(model);
             }

@@ -198,7 +198,7 @@ namespace UI.Forge
                 var timeSpan = System.TimeSpan.FromSeconds(time);
 
                 // Equals 1 - time/total: with 100 s total and 25 s left, progress is 0.75.
-                UpgradeProcessValue = Mathf.Lerp(1, 0, time / (float)data.UpgradeTimeInSeconds);
+                UpgradeProcessValue = Mathf.Lerp(1, 0, time / data.UpgradeTimeInSeconds);
                 TimeTxt = string.Format("{0:00}:{1:00}:{2:00}", timeSpan.Hours, timeSpan.Minutes, timeSpan.Seconds);
                 time--;
                 yield return new WaitForSecondsRealtime(1);

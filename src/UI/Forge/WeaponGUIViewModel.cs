@@ -59,9 +59,7 @@ namespace UI.Forge
 
         public void ChangeCurrentWeapon(int shift)
         {
-            IEnumerable<IWeapon> ownedWeapons = GameController.Instance.Weapons.Where(weapon => weapon.IsOwned);
-
-            List<IWeapon> ownedWeaponsList = ownedWeapons.ToList();
+            List<IWeapon> ownedWeaponsList = GameController.Instance.Weapons.Where(weapon => weapon.IsOwned).ToList();
 
             var totalOwned = ownedWeaponsList.Count;
             

@@ -56,7 +56,7 @@ namespace UI.SelectCharacterScene
                 int heroExpTotal = characterLevel.CurrentExp;
                 // Progress within the current level span. With Left 100, Right 300 and exp 150,
                 // the bar fills to 0.25.
-                float value = (float)(heroExpTotal - levelsAround.Left.Overall) / (float)(levelsAround.Right.Overall - levelsAround.Left.Overall);
+                float value = (float)(heroExpTotal - levelsAround.Left.Overall) / (levelsAround.Right.Overall - levelsAround.Left.Overall);
                 if (_fillerImage != null) _fillerImage.fillAmount = value;
                 _levelLabel.text = levelsAround.RequestedLevel.ToString();
             }
