@@ -189,9 +189,9 @@ public class UpgradeController : IUpgradeController
 	/// <summary>
 	/// Completes at once without waiting for the ticker; the map entry is removed only on success.
 	/// </summary>
-	public void SpeedUpByAd(IWeapon entity)
+	public void SpeedUpByAd(IWeapon weapon)
 	{
-		CompleteUpgrade (entity);
+		CompleteUpgrade (weapon);
 	}
 
 	public IEnumerable<SheduledUpgrade> SheduledUpgrades ()

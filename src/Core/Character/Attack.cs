@@ -45,13 +45,13 @@ namespace Core.Character
         /// </summary>
         public void Attacking(bool isDodge, bool isBlock, bool isAttack, bool isStaminaAttack, bool isStaminaBlock, bool isStaminaDodge)
         {
-            var trueAttack0 = isAttack && _anim.GetFloat(NEXT_STEP_INPUT_PARAM) > Mathf.Epsilon;
+            var isComboStep = isAttack && _anim.GetFloat(NEXT_STEP_INPUT_PARAM) > Mathf.Epsilon;
             _anim.SetBool(DODGE_INPUT_PARAM, isDodge && isStaminaDodge);
             _anim.SetBool(BLOCK_INPUT_PARAM, isBlock && isStaminaBlock);
             _anim.SetBool(ATTACK_0_INPUT_PARAM, isAttack && isStaminaAttack);
-            _anim.SetBool(ATTACK_1_INPUT_PARAM, trueAttack0 && isStaminaAttack);
-            _anim.SetBool(ATTACK_2_INPUT_PARAM, trueAttack0 && isStaminaAttack);
-            _anim.SetBool(ATTACK_3_INPUT_PARAM, trueAttack0 && isStaminaAttack);
+            _anim.SetBool(ATTACK_1_INPUT_PARAM, isComboStep && isStaminaAttack);
+            _anim.SetBool(ATTACK_2_INPUT_PARAM, isComboStep && isStaminaAttack);
+            _anim.SetBool(ATTACK_3_INPUT_PARAM, isComboStep && isStaminaAttack);
         }
 
         /// <summary>

@@ -14,7 +14,7 @@ namespace Core.Server
 
         void Upgrade(IWeapon weapon, Action<UpgradeResult> onUpgradeResult);
         void RestoreUpgrade(IWeapon weapon);
-        void SpeedUpByAd(IWeapon entity);
+        void SpeedUpByAd(IWeapon weapon);
         IEnumerable<SheduledUpgrade> SheduledUpgrades();
     }
 }
